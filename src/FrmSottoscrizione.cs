@@ -291,52 +291,7 @@ namespace IPviaEmail
             var cweb = General.sWebBrowserURL;
             // Every ".aspx" in the address is rewritten, so "Pag.aspx" becomes "Pag_Paypal.aspx".
             cweb = cweb.Replace(@".aspx", @"_Paypal.aspx");
-            var iepc = new Process();
-            iepc.StartInfo.FileName = "microsoftEdge.exe";
-            iepc.StartInfo.Arguments = cweb;
-            iepc.StartInfo.WindowStyle = ProcessWindowStyle.Maximized;
-            // Each failed start falls through to the next browser executable. The bare executable
-            // names rely on the shell to resolve them. If every start fails, the click does
-            // nothing and shows no message.
-            try
-            {
-                iepc.Start();
-            }
-            catch
-            {
-                try
-                {
-                    iepc.StartInfo.FileName = "iexplore.exe"; // il processo non richiede l'indicazione completa del percorso.
-                    iepc.Start();
-                }
-                catch
-                {
-                    try
-                    {
-                        iepc.StartInfo.FileName = "chrome.exe"; // il processo non richiede l'indicazione completa del percorso.
-                        iepc.Start();
-                    }
-                    catch
-                    {
-                        try
-                        {
-                            iepc.StartInfo.FileName = "chrome.exe"; // il processo non richiede l'indicazione completa del percorso.
-                            iepc.Start();
-                        }
-                        catch
-                        {
-                            try
-                            {
-                                iepc.StartInfo.FileName = "firefox.exe"; // il processo non richiede l'indicazione completa del percorso.
-                                iepc.Start();
-                            }
-                            catch
-                            {
-                            }
-                        }
-                    }
-                }
-            }
+            var iepc = General.AvviaBrowser(cweb);
 
             try
             {

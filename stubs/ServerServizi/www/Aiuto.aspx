@@ -1,0 +1,1 @@
+<html><body><p>Online help of IP via Email (stand-in page).</p></body></html>

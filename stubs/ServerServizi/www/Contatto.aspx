@@ -1,0 +1,1 @@
+<html><body><p>Contact the support of IP via Email (stand-in page).</p></body></html>

@@ -1,0 +1,1 @@
+<html><body><p>Stand-in page: no payment can be made here.</p></body></html>
