@@ -25,19 +25,16 @@ namespace IPviaEmail.Tests
     /// </summary>
     public sealed class Ambiente : IDisposable
     {
-        public readonly ServerServizi Server;
+        public ServerServizi Server;
         public readonly string Maildir;
         public readonly int PortaSmtp;
         private readonly Process _smtp;
-        private readonly int _portaServer;
 
         public Ambiente()
         {
             var cartella = Path.Combine(Path.GetTempPath(), "IPviaEmailTest" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(cartella);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", cartella);
-            _portaServer = PortaLibera();
-            Server = new ServerServizi(_portaServer);
             PortaSmtp = PortaLibera();
             Maildir = Path.Combine(cartella, "maildir");
             _smtp = Process.Start(new ProcessStartInfo("/usr/bin/python3",
@@ -51,7 +48,7 @@ namespace IPviaEmail.Tests
 
         public void Dispose()
         {
-            Server.Dispose();
+            Server?.Dispose();
             _smtp.Kill();
         }
 
@@ -70,13 +67,17 @@ namespace IPviaEmail.Tests
         }
 
         /// <summary>
-        /// A new main window as the program starts it: settings reset to their defaults but for the
-        /// ones given, then shown, so that Load runs.
+        /// A new main window as the program starts it, with a new vendor server that knows nothing yet:
+        /// settings reset to their defaults but for the ones given, then shown, so that Load runs.
         /// </summary>
-        public FrmMain Avvia()
+        public FrmMain Avvia(Global.EnumLanguage lingua = Global.EnumLanguage.Italiano)
         {
+            Server?.Dispose();
+            var portaServer = PortaLibera();
+            Server = new ServerServizi(portaServer);
             Settings.Default.Reset();
-            Settings.Default["UrlServizi"] = "http://localhost:" + _portaServer + "/";
+            Settings.Default.Lingua = lingua.ToString();
+            Settings.Default["UrlServizi"] = "http://localhost:" + portaServer + "/";
             Settings.Default["RelayPorta"] = PortaSmtp;
             Settings.Default.SMTP = "localhost";
             Settings.Default.PortaSMTP = PortaSmtp.ToString();
