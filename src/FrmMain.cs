@@ -534,8 +534,7 @@ namespace IPviaEmail
 
         private void timerSystemJob_Tick(object sender, EventArgs e)
         {
-            General.LeggiDateRemote();
-            if (General.ServiziAttivi())
+            if (!General.LeggiDateRemote() || General.ServiziAttivi())
                 return;
             foreach (var servizio in new[] {chkBoxEmailMeldeNoTimePeriod, chkBoxEmailRenrerel})
             {

@@ -29,10 +29,11 @@ namespace IPviaEmail.Tests
         public readonly string Maildir;
         public readonly int PortaSmtp;
         private readonly Process _smtp;
+        private readonly string _cartella;
 
         public Ambiente()
         {
-            var cartella = Path.Combine(Path.GetTempPath(), "IPviaEmailTest" + Guid.NewGuid().ToString("N"));
+            var cartella = _cartella = Path.Combine(Path.GetTempPath(), "IPviaEmailTest" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(cartella);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", cartella);
             PortaSmtp = PortaLibera();
@@ -50,6 +51,7 @@ namespace IPviaEmail.Tests
         {
             Server?.Dispose();
             _smtp.Kill();
+            Directory.Delete(_cartella, true);
         }
 
         public static int PortaLibera()
@@ -63,7 +65,15 @@ namespace IPviaEmail.Tests
 
         public string[] Messaggi()
         {
-            return Directory.GetFiles(Path.Combine(Maildir, "new")).Select(File.ReadAllText).ToArray();
+            return Directory.GetFiles(Path.Combine(Maildir, "new"));
+        }
+
+        /// <summary>
+        /// The messages delivered since the list prima was taken.
+        /// </summary>
+        public string[] Nuovi(string[] prima)
+        {
+            return Messaggi().Except(prima).Select(File.ReadAllText).ToArray();
         }
 
         /// <summary>
@@ -103,7 +113,7 @@ namespace IPviaEmail.Tests
         }
 
         /// <summary>
-        /// Runs azione on the next modal window (a dialog or a message box) once it is open, then
+        /// Runs azione on the next modal window (a dialog or a message box) not yet answered, then
         /// closes it with risposta; gives back the text of a message box.
         /// </summary>
         public static Func<string> QuandoModale(DialogResult risposta, Action<Form> azione = null)
@@ -112,7 +122,7 @@ namespace IPviaEmail.Tests
             var timer = new System.Windows.Forms.Timer {Interval = 100};
             timer.Tick += (s, e) =>
             {
-                var modale = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                var modale = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.DialogResult == DialogResult.None);
                 if (modale == null)
                     return;
                 timer.Stop();

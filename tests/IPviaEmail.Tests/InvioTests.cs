@@ -24,13 +24,13 @@ namespace IPviaEmail.Tests
         {
             using (var finestra = _ambiente.Avvia())
             {
-                var prima = _ambiente.Messaggi().Length;
+                var prima = _ambiente.Messaggi();
                 Ambiente.Campo<TextBox>(finestra, "txtObject").Text = "casa";
                 Ambiente.Campo<CheckBox>(finestra, "chkAllegaSystemInfo").Checked = true;
                 Ambiente.Invoca(finestra, "btnSend_Click");
 
                 Assert.False(Ambiente.Campo<Button>(finestra, "btnSend").Enabled);
-                var messaggio = _ambiente.Messaggi().Skip(prima).Single();
+                var messaggio = _ambiente.Nuovi(prima).Single();
                 Assert.Contains("Subject: IP 127.0.0.1 casa", messaggio);
                 Assert.Contains("To: io@esempio.org", messaggio);
                 Assert.Contains("filename=InfoSistema.txt", messaggio);
@@ -44,12 +44,12 @@ namespace IPviaEmail.Tests
         {
             using (var finestra = _ambiente.Avvia())
             {
-                var prima = _ambiente.Messaggi().Length;
+                var prima = _ambiente.Messaggi();
                 Ambiente.Campo<TextBox>(finestra, "txtEmailTo").Text = "";
                 Ambiente.Invoca(finestra, "btnSend_Click");
                 Ambiente.Invoca(finestra, "TimerDisplayStatus_Tick");
 
-                Assert.Equal(prima, _ambiente.Messaggi().Length);
+                Assert.Empty(_ambiente.Nuovi(prima));
                 Assert.Contains("Invio e-mail non riuscito", Ambiente.Campo<TextBox>(finestra, "txtInfo").Text);
                 Assert.True(Ambiente.Campo<PictureBox>(finestra, "pctBoxErroreConnessione").Visible);
             }
