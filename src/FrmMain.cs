@@ -311,7 +311,7 @@ namespace IPviaEmail
 
                 _invioFallito = false;
                 Settings.Default.UltimoIPInviato = ip;
-                Settings.Default.Save();
+                SalvaImpostazioni();
                 AggiungiLog(Testo("E-mail inviata a ", "E-mail sent to ") + txtEmailTo.Text.Trim() + ": " + oggetto);
             }
             catch (Exception ex)
