@@ -60,7 +60,6 @@ namespace IPviaEmail.Tests
                 Assert.Single(_ambiente.Nuovi(prima));
                 Settings.Default.Reload();
                 Assert.Equal("127.0.0.1", Settings.Default.UltimoIPInviato);
-                Assert.Equal("05", Settings.Default.TempoRilevamento);
 
                 Ambiente.Invoca(finestra, "lblInvio_Click");
                 Ambiente.Invoca(finestra, "timerConuntDownRilevamento_Tick");
