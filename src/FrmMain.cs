@@ -119,6 +119,7 @@ namespace IPviaEmail
         private System.Windows.Forms.Button btnProcStart;
         private System.Windows.Forms.Button btnAudioTest;
         private System.Windows.Forms.Button btnCancellaCronologia;
+
         #endregion
 
         #region variabili globali
