@@ -394,15 +394,22 @@ namespace IPviaEmail
                 AvviaCountDownInvio();
         }
 
+        /// <summary>
+        /// Mostra il tempo che manca a prossimo; vero quando è scaduto.
+        /// </summary>
+        private static bool CountDownScaduto(DateTime prossimo, Label countDown)
+        {
+            var mancante = prossimo - DateTime.Now;
+            if (mancante <= TimeSpan.Zero)
+                return true;
+            countDown.Text = mancante.ToString(@"hh\:mm\:ss");
+            return false;
+        }
+
         private void timerCountDown_Tick(object sender, EventArgs e)
         {
-            var mancante = _prossimoInvio - DateTime.Now;
-            if (mancante > TimeSpan.Zero)
-            {
-                lblCountDownInvio.Text = mancante.ToString(@"hh\:mm\:ss");
+            if (!CountDownScaduto(_prossimoInvio, lblCountDownInvio))
                 return;
-            }
-
             AvviaCountDownInvio();
             RilevaEInvia(chkBoxEmailMeldeNoTimePeriod.Checked, false);
         }
@@ -463,13 +470,8 @@ namespace IPviaEmail
 
         private void timerConuntDownRilevamento_Tick(object sender, EventArgs e)
         {
-            var mancante = _prossimoRilevamento - DateTime.Now;
-            if (mancante > TimeSpan.Zero)
-            {
-                lblCountDownRilevamentoIP.Text = mancante.ToString(@"hh\:mm\:ss");
+            if (!CountDownScaduto(_prossimoRilevamento, lblCountDownRilevamentoIP))
                 return;
-            }
-
             AvviaCountDownRilevamento();
             RilevaEInvia(chkBoxEmailRenrerel.Checked, true);
         }
