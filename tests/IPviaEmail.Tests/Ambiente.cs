@@ -36,6 +36,7 @@ namespace IPviaEmail.Tests
             var cartella = _cartella = Path.Combine(Path.GetTempPath(), "IPviaEmailTest" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(cartella);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", cartella);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", cartella);
             PortaSmtp = PortaLibera();
             Maildir = Path.Combine(cartella, "maildir");
             _smtp = Process.Start(new ProcessStartInfo("/usr/bin/python3",
@@ -85,6 +86,9 @@ namespace IPviaEmail.Tests
             Server?.Dispose();
             var portaServer = PortaLibera();
             Server = new ServerServizi(portaServer);
+            // Mono's Reset alone keeps values saved before by another test.
+            foreach (var impostazioni in Directory.GetFiles(_cartella, "user.config", SearchOption.AllDirectories))
+                File.Delete(impostazioni);
             Settings.Default.Reset();
             Settings.Default.Lingua = lingua.ToString();
             Settings.Default["UrlServizi"] = "http://localhost:" + portaServer + "/";

@@ -58,8 +58,6 @@ namespace IPviaEmail.Tests
                 Ambiente.Invoca(finestra, "lblInvio_Click");
                 Ambiente.Invoca(finestra, "timerConuntDownRilevamento_Tick");
                 Assert.Single(_ambiente.Nuovi(prima));
-                Settings.Default.Reload();
-                Assert.Equal("127.0.0.1", Settings.Default.UltimoIPInviato);
 
                 Ambiente.Invoca(finestra, "lblInvio_Click");
                 Ambiente.Invoca(finestra, "timerConuntDownRilevamento_Tick");
@@ -69,6 +67,8 @@ namespace IPviaEmail.Tests
                 Ambiente.Invoca(finestra, "lblInvio_Click");
                 Ambiente.Invoca(finestra, "timerConuntDownRilevamento_Tick");
                 Assert.Equal(2, _ambiente.Nuovi(prima).Length);
+                Settings.Default.Reload();
+                Assert.Equal("127.0.0.1", Settings.Default.UltimoIPInviato);
             }
         }
 
