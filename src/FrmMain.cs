@@ -625,7 +625,7 @@ namespace IPviaEmail
             }
 
             toolTipMain.SetToolTip(mskTxtBxPorta,
-                inglese ? "SMTP server port: usually 587 (STARTTLS), 465 (SSL) or 25." : _tooltipPortaItaliano);
+                inglese ? "SMTP server port: usually 587 (STARTTLS) or 25." : _tooltipPortaItaliano);
         }
 
         private void ScegliLingua(Global.EnumLanguage lingua)

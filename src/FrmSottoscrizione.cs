@@ -295,9 +295,9 @@ namespace IPviaEmail
 
             try
             {
-                // This blocks the UI thread until the browser process exits. If no process was
+                // The wait cursor stays until the browser is ready for input. If no process was
                 // started, the exception is swallowed.
-                iepc.WaitForExit();
+                iepc.WaitForInputIdle();
             }
             catch
             {

@@ -1,6 +1,7 @@
 #region
 
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Threading;
@@ -119,6 +120,24 @@ namespace IPviaEmail.Tests
                 for (var i = 0; i < 50 && File.ReadAllText(registro).Length == 0; i++)
                     Thread.Sleep(100);
                 Assert.Equal(Settings.Default.UrlServizi + "Contatto.aspx", File.ReadAllText(registro).Trim());
+
+                // The subscription link gives the program back while the browser stays open.
+                var cartella = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                var browser = Path.Combine(cartella, "microsoftEdge.exe");
+                Directory.CreateDirectory(cartella);
+                File.WriteAllText(browser, "#!/bin/sh\necho \"$*\" >> \"$BROWSER_LOG\"\nexec sleep 20 </dev/null >/dev/null 2>&1\n");
+                Process.Start("chmod", "+x " + browser).WaitForExit();
+                var percorso = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", cartella + ":" + percorso);
+                var inizio = DateTime.Now;
+                using (var dialogo = new FrmSottoscrizione())
+                    Ambiente.Invoca(dialogo, "lnkPaypal_LinkClicked", new LinkLabelLinkClickedEventArgs(null));
+                Environment.SetEnvironmentVariable("PATH", percorso);
+                Assert.True(DateTime.Now - inizio < TimeSpan.FromSeconds(10));
+                for (var i = 0; i < 50 && !File.ReadAllText(registro).Contains("_Paypal"); i++)
+                    Thread.Sleep(100);
+                Assert.EndsWith(Settings.Default.UrlServizi + "Sottoscrizione_Paypal.aspx", File.ReadAllText(registro).Trim());
+                Directory.Delete(cartella, true);
             }
         }
 
