@@ -51,10 +51,6 @@ namespace IPviaEmail
         {
             _linkPaypal = new LinkLabel.Link();
             lnkPaypal.Links.Clear();
-            var LocationPaypal = new Point();
-            LocationPaypal = webBrowserPaypal.Location;
-            LocationPaypal.Y = 320;
-            var rch = new RichTextBox();
             var descInstallazione = string.Empty;
             var descStato = string.Empty;
             txtURLforPaypal.Text = "";
@@ -62,7 +58,6 @@ namespace IPviaEmail
             // lingua italiana
             if (Global.Lingua == Global.EnumLanguage.Italiano)
             {
-                LocationPaypal.Y = 300;
                 Text = "Registrazione e Sottoscrizione";
                 descInstallazione = "IP via Email è stato installato su questo sistema il:";
                 lblHelpInfoDate.Text = " Formato Anno-Mese-Giorno h:m:s ";
@@ -85,11 +80,7 @@ namespace IPviaEmail
                             "Periodo di prova di 2 mesi dei serivizi supplementari non ancora utilizzato.";
                         // This centres the label within the form's outer width. For example, a
                         // width of 629 and a label of 400 give (629 - 400) / 2 = 114.
-                        var wf = Width;
-                        var wl = lblInfoProva.Width;
-                        wf -= wl;
-                        wf /= 2;
-                        lblInfoProva.Left = wf;
+                        lblInfoProva.Left = (Width - lblInfoProva.Width) / 2;
                     }
                     else
                     {
@@ -108,13 +99,11 @@ namespace IPviaEmail
                 lblHelpInfoDate.Text = " Format Year-Month-Day h:m:s ";
                 if (General.DataScadenzaSottoscrizione.CompareTo(DateTime.Now) >= 0)
                 {
-                    LocationPaypal.Y = 300;
                     descStato = "Subscription is made and valid until:";
                     rchDescription.Rtf = Resources.additional_subscription;
                 }
                 else
                 {
-                    LocationPaypal.Y = 280;
                     descStato = "Has not been made the subscription to the additional services.";
                     lblDataScadenzaSottoscrizione.Visible = false;
                     rchDescription.Rtf = Resources.subscription;
@@ -122,11 +111,7 @@ namespace IPviaEmail
                     if (General.DataProvaServizi.Year < 1000)
                     {
                         lblInfoProva.Text = "Trial period of two months of additional serivizi not yet used.";
-                        var wf = Width;
-                        var wl = lblInfoProva.Width;
-                        wf -= wl;
-                        wf /= 2;
-                        lblInfoProva.Left = wf;
+                        lblInfoProva.Left = (Width - lblInfoProva.Width) / 2;
                     }
                     else
                     {
@@ -136,8 +121,7 @@ namespace IPviaEmail
                     MostraAreaPaypal();
                     // In the English not-subscribed case, the browser is moved after it has been
                     // made visible, overriding the designer location.
-                    var posLPaypal = new Point(185, 300);
-                    webBrowserPaypal.Location = posLPaypal;
+                    webBrowserPaypal.Location = new Point(185, 300);
                 }
             }
 
@@ -229,8 +213,7 @@ namespace IPviaEmail
 
             // This is reached only when there is no active subscription, and it puts the link back
             // at its designer position.
-            var posLinkPaypal = new Point(185, 310);
-            lnkPaypal.Location = posLinkPaypal;
+            lnkPaypal.Location = new Point(185, 310);
         }
 
         private void MostraAreaPaypal()
@@ -286,7 +269,6 @@ namespace IPviaEmail
 
         private void lnkPaypal_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            var OldCur = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
             var cweb = General.sWebBrowserURL;
             // Every ".aspx" in the address is rewritten, so "Pag.aspx" becomes "Pag_Paypal.aspx".
