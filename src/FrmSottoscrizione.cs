@@ -270,16 +270,15 @@ namespace IPviaEmail
         private void lnkPaypal_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
-            var cweb = General.sWebBrowserURL;
             // Every ".aspx" in the address is rewritten, so "Pag.aspx" becomes "Pag_Paypal.aspx".
-            cweb = cweb.Replace(@".aspx", @"_Paypal.aspx");
-            var iepc = General.AvviaBrowser(cweb);
+            var indirizzo = General.sWebBrowserURL.Replace(".aspx", "_Paypal.aspx");
+            var browser = General.AvviaBrowser(indirizzo);
 
             try
             {
                 // The wait cursor stays until the browser is ready for input. If no process was
                 // started, the exception is swallowed.
-                iepc.WaitForInputIdle();
+                browser.WaitForInputIdle();
             }
             catch
             {

@@ -159,46 +159,46 @@ namespace IPviaEmail
 
         #region browser
 
-        public static Process AvviaBrowser(string cweb)
+        public static Process AvviaBrowser(string indirizzo)
         {
-            var iepc = new Process();
-            iepc.StartInfo.FileName = "microsoftEdge.exe";
-            iepc.StartInfo.Arguments = cweb;
-            iepc.StartInfo.WindowStyle = ProcessWindowStyle.Maximized;
+            var browser = new Process();
+            browser.StartInfo.FileName = "microsoftEdge.exe";
+            browser.StartInfo.Arguments = indirizzo;
+            browser.StartInfo.WindowStyle = ProcessWindowStyle.Maximized;
             // Each failed start falls through to the next browser executable. The bare executable
             // names rely on the shell to resolve them. If every start fails, the click does
             // nothing and shows no message.
             try
             {
-                iepc.Start();
+                browser.Start();
             }
             catch
             {
                 try
                 {
-                    iepc.StartInfo.FileName = "iexplore.exe"; // il processo non richiede l'indicazione completa del percorso.
-                    iepc.Start();
+                    browser.StartInfo.FileName = "iexplore.exe"; // il processo non richiede l'indicazione completa del percorso.
+                    browser.Start();
                 }
                 catch
                 {
                     try
                     {
-                        iepc.StartInfo.FileName = "chrome.exe"; // il processo non richiede l'indicazione completa del percorso.
-                        iepc.Start();
+                        browser.StartInfo.FileName = "chrome.exe"; // il processo non richiede l'indicazione completa del percorso.
+                        browser.Start();
                     }
                     catch
                     {
                         try
                         {
-                            iepc.StartInfo.FileName = "chrome.exe"; // il processo non richiede l'indicazione completa del percorso.
-                            iepc.Start();
+                            browser.StartInfo.FileName = "chrome.exe"; // il processo non richiede l'indicazione completa del percorso.
+                            browser.Start();
                         }
                         catch
                         {
                             try
                             {
-                                iepc.StartInfo.FileName = "firefox.exe"; // il processo non richiede l'indicazione completa del percorso.
-                                iepc.Start();
+                                browser.StartInfo.FileName = "firefox.exe"; // il processo non richiede l'indicazione completa del percorso.
+                                browser.Start();
                             }
                             catch
                             {
@@ -208,7 +208,7 @@ namespace IPviaEmail
                 }
             }
 
-            return iepc;
+            return browser;
         }
 
         #endregion
