@@ -1,9 +1,7 @@
 #region
 
 using System;
-using System.Diagnostics;
 using System.Drawing;
-using System.Management;
 using System.Windows.Forms;
 using IPviaEmail.Properties;
 
