@@ -87,7 +87,7 @@ namespace IPviaEmail
         private System.Windows.Forms.ContextMenuStrip contextMenuStripNotify;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemInterfaccia;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemTermina;
-        private System.Windows.Forms.Timer timerConuntDownRilevamento;
+        private System.Windows.Forms.Timer timerCountDownRilevamento;
         private System.Windows.Forms.CheckBox chkSSL;
         private System.Windows.Forms.Timer timerNotifyIcon;
         private System.Windows.Forms.ToolTip toolTipMain;
@@ -428,7 +428,7 @@ namespace IPviaEmail
         private void AvviaCountDownRilevamento()
         {
             _prossimoRilevamento = DateTime.Now + IntervalloRilevamento();
-            timerConuntDownRilevamento.Start();
+            timerCountDownRilevamento.Start();
         }
 
         private void rdRilevamentoOn_CheckedChanged(object sender, EventArgs e)
@@ -441,7 +441,7 @@ namespace IPviaEmail
         {
             if (!rdRilevamentoOff.Checked)
                 return;
-            timerConuntDownRilevamento.Stop();
+            timerCountDownRilevamento.Stop();
             lblCountDownRilevamentoIP.Text = CountDownSpento;
         }
 
@@ -468,7 +468,7 @@ namespace IPviaEmail
                 AvviaCountDownRilevamento();
         }
 
-        private void timerConuntDownRilevamento_Tick(object sender, EventArgs e)
+        private void timerCountDownRilevamento_Tick(object sender, EventArgs e)
         {
             if (!CountDownScaduto(_prossimoRilevamento, lblCountDownRilevamentoIP))
                 return;

@@ -56,16 +56,16 @@ namespace IPviaEmail.Tests
                 var prima = _ambiente.Messaggi();
                 Ambiente.Campo<RadioButton>(finestra, "rdRilevamentoOn").Checked = true;
                 Ambiente.Invoca(finestra, "lblInvio_Click");
-                Ambiente.Invoca(finestra, "timerConuntDownRilevamento_Tick");
+                Ambiente.Invoca(finestra, "timerCountDownRilevamento_Tick");
                 Assert.Single(_ambiente.Nuovi(prima));
 
                 Ambiente.Invoca(finestra, "lblInvio_Click");
-                Ambiente.Invoca(finestra, "timerConuntDownRilevamento_Tick");
+                Ambiente.Invoca(finestra, "timerCountDownRilevamento_Tick");
                 Assert.Single(_ambiente.Nuovi(prima));
 
                 Settings.Default.UltimoIPInviato = "192.0.2.1";
                 Ambiente.Invoca(finestra, "lblInvio_Click");
-                Ambiente.Invoca(finestra, "timerConuntDownRilevamento_Tick");
+                Ambiente.Invoca(finestra, "timerCountDownRilevamento_Tick");
                 Assert.Equal(2, _ambiente.Nuovi(prima).Length);
                 Settings.Default.Reload();
                 Assert.Equal("127.0.0.1", Settings.Default.UltimoIPInviato);
@@ -124,7 +124,7 @@ namespace IPviaEmail.Tests
                 var prima = _ambiente.Messaggi();
                 Ambiente.Campo<RadioButton>(finestra, "rdRilevamentoOn").Checked = true;
                 Ambiente.Invoca(finestra, "lblInvio_Click");
-                Ambiente.Invoca(finestra, "timerConuntDownRilevamento_Tick");
+                Ambiente.Invoca(finestra, "timerCountDownRilevamento_Tick");
                 Assert.Contains("From: ipviaemail@localhost", _ambiente.Nuovi(prima).Single());
             }
         }
