@@ -199,10 +199,10 @@ namespace IPviaEmail
                     // AddMonths clamps to the end of the month, so a start of 31 December gives 28
                     // or 29 February. The time of day is dropped, so the label always ends in
                     // 00:00:00.
-                    var dtqtmp = General.DataProvaServizi.AddMonths(2);
+                    var fineProva = General.DataProvaServizi.AddMonths(2);
                     lblDataScadenzaProva.Visible = true;
                     DateTime dataScadenzaProva;
-                    DateTime.TryParse(dtqtmp.Year + "-" + dtqtmp.Month + "-" + dtqtmp.Day, out dataScadenzaProva);
+                    DateTime.TryParse(fineProva.Year + "-" + fineProva.Month + "-" + fineProva.Day, out dataScadenzaProva);
                     lblDataScadenzaProva.Text = dataScadenzaProva.ToString("yyyy-MM-dd HH:mm:ss");
 
                     Global.PosizionaLabelContigue(ref lblInfoProva, ref lblDataScadenzaProva);
